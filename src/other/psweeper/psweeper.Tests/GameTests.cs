@@ -134,6 +134,21 @@ namespace psweeper.Tests
         }
 
         [Fact]
+        public void HelpShowsItsTextsUntilOkOrCancelClosesIt()
+        {
+            Plugin plugin = new Plugin();
+            plugin.Click("btnhelp");
+
+            foreach (string name in new[] { "textBlock1", "textBlock2", "textBlock3" })
+                Assert.NotEqual("", ((TextBlock)plugin.Window.FindName(name)).Text);
+            Assert.True(plugin.Click("OKButton"));
+            Assert.Null(plugin.Window);
+            plugin.Click("btnhelp");
+            Assert.True(plugin.Click("CancelButton"));
+            Assert.Null(plugin.Window);
+        }
+
+        [Fact]
         public void AnExceptionInAClickIsHandledAndReportedToThePage()
         {
             Plugin plugin = new Plugin();
