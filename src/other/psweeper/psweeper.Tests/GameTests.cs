@@ -36,6 +36,19 @@ namespace psweeper.Tests
                 plugin.Click("b" + n / 10 + n % 10);
         }
 
+        // A safe first click, on a new board after each mine, then a wait of over a second.
+        static Plugin StartClock()
+        {
+            Plugin plugin = new Plugin();
+            for (int n = 0; n < 100 && (n == 0 || Lost(plugin)); n++)
+            {
+                plugin.Click("btnnew");
+                plugin.Click("b" + n / 10 + n % 10);
+            }
+            Thread.Sleep(1100);
+            return plugin;
+        }
+
         static void AssertNewBoard(Plugin plugin)
         {
             for (int n = 0; n < 100; n++)
@@ -92,14 +105,8 @@ namespace psweeper.Tests
         [Fact]
         public void ClockRunsAfterTheFirstSafeClick()
         {
-            Plugin plugin = new Plugin();
-            for (int game = 0; game < 50 && (Cell(plugin, 0, 0) == "" || Lost(plugin)); game++)
-            {
-                plugin.Click("btnnew");
-                plugin.Click("b00");
-            }
+            Plugin plugin = StartClock();
 
-            Thread.Sleep(1100);
             plugin.Pump();
 
             Assert.Matches(@"^\d\d:\d\d$", Find<TextBlock>(plugin, "txttime").Text);
@@ -122,9 +129,7 @@ namespace psweeper.Tests
         [Fact]
         public void NewStartsAFreshBoard()
         {
-            Plugin plugin = new Plugin();
-            plugin.Click("b00");
-            Thread.Sleep(1100);
+            Plugin plugin = StartClock();
             PlayUntilLost(plugin);
             Assert.NotEqual("00:00", Find<TextBlock>(plugin, "txttime").Text);
 
