@@ -96,7 +96,7 @@ namespace System.Windows
             Handled = handled;
         }
 
-        public Exception ExceptionObject { get; set; }
+        public Exception ExceptionObject { get; }
         public bool Handled { get; set; }
     }
 
