@@ -113,15 +113,19 @@ namespace psweeper.Tests
             Assert.NotEqual("00:00", Find<TextBlock>(plugin, "txttime").Text);
         }
 
+        // The score counts each opened cell once, however often it is reached or clicked.
         [Fact]
         public void AMineEndsTheGame()
         {
-            Plugin plugin = new Plugin();
+            Plugin plugin = StartClock();
+            foreach (int n in Enumerable.Range(0, 100).Where(n => int.TryParse(Cell(plugin, n / 10, n % 10), out _)).ToList())
+                plugin.Click("b" + n / 10 + n % 10);
             PlayUntilLost(plugin);
 
             string[] board = Enumerable.Range(0, 100).Select(n => Cell(plugin, n / 10, n % 10)).ToArray();
             Assert.Equal(11, board.Count(cell => cell == "X"));
-            Assert.Matches(@"^You lost ! Score : \d+$", Find<TextBlock>(plugin, "txtmsg").Text);
+            int secs = Math.Max(1, int.Parse(Find<TextBlock>(plugin, "txttime").Text.Substring(3)));
+            Assert.Equal("You lost ! Score : " + board.Count(cell => int.TryParse(cell, out _)) * 50 / secs, Find<TextBlock>(plugin, "txtmsg").Text);
             plugin.Click("b" + Array.IndexOf(board, "") / 10 + Array.IndexOf(board, "") % 10);
             Assert.Equal(board, Enumerable.Range(0, 100).Select(n => Cell(plugin, n / 10, n % 10)));
         }

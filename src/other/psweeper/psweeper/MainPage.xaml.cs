@@ -111,6 +111,7 @@ namespace psweeper
             if (i > 0)
             {
                 //Show the value and return
+                _visited.Add(x + "" + y);
                 ShowButtonValue(x, y);
             }
             else if (i == 0)
