@@ -104,7 +104,7 @@ namespace psweeper
             if (field[x, y] > 0)
                 return;
 
-            int i = GetPirateCount(x, y);
+            int i = GetMineCount(x, y);
             x = oi;
             y = oj;
 
@@ -162,9 +162,9 @@ namespace psweeper
         {
             score++;
             Button b = LayoutRoot.FindName("b" + x + "" + y) as Button;
-            b.Content = GetPirateCount(x, y).ToString();
+            b.Content = GetMineCount(x, y).ToString();
         }
-        private int GetPirateCount(int x, int y)
+        private int GetMineCount(int x, int y)
         {
             int i = 0;
             int oi = x;
