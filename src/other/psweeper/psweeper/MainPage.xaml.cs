@@ -61,7 +61,7 @@ namespace psweeper
             }
             foreach (int i in _mines)
             {
-                field[(int)i % 10, (int)i / 10] = 1;
+                field[i % 10, i / 10] = 1;
             }
             for (int i = 0; i <= field.GetUpperBound(0); i++)
             {
@@ -167,8 +167,6 @@ namespace psweeper
         private int GetMineCount(int x, int y)
         {
             int i = 0;
-            int oi = x;
-            int oj = y;
 
             try
             {
@@ -177,8 +175,6 @@ namespace psweeper
             }
             catch (IndexOutOfRangeException) 
             {}
-            x = oi;
-            y = oj;
             try
             {
                 if (field[x - 1, y] == 1)
@@ -186,8 +182,6 @@ namespace psweeper
             }
             catch (IndexOutOfRangeException) 
             { }
-            x = oi;
-            y = oj;
             try
             {
                 if (field[x - 1, y + 1] == 1)
@@ -195,8 +189,6 @@ namespace psweeper
             }
             catch (IndexOutOfRangeException) 
             { }
-            x = oi;
-            y = oj;
             try
             {
                 if (field[x, y - 1] == 1)
@@ -204,8 +196,6 @@ namespace psweeper
             }
             catch (IndexOutOfRangeException) 
             { }
-            x = oi;
-            y = oj;
             try
             {
                 if (field[x, y + 1] == 1)
@@ -213,8 +203,6 @@ namespace psweeper
             }
             catch (IndexOutOfRangeException) 
             { }
-            x = oi;
-            y = oj;
             try
             {
                 if (field[x + 1, y - 1] == 1)
@@ -222,8 +210,6 @@ namespace psweeper
             }
             catch (IndexOutOfRangeException) 
             { }
-            x = oi;
-            y = oj;
             try
             {
                 if (field[x + 1, y] == 1)
@@ -231,8 +217,6 @@ namespace psweeper
             }
             catch (IndexOutOfRangeException) 
             { }
-            x = oi;
-            y = oj;
             try
             {
                 if (field[x + 1, y + 1] == 1)
@@ -240,8 +224,6 @@ namespace psweeper
             }
             catch (IndexOutOfRangeException) 
             { }
-            x = oi;
-            y = oj;
             return i;
         }
         public void GenerateMines(int nos, int boardsize)
